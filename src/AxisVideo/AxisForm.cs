@@ -258,7 +258,7 @@ namespace AxisVideo
         private void amcStartRecord(MediaType Type)
         {
             int fileFormat;
-            if(Type == MediaType.Mpeg4)
+            if(Type == MediaType.mpeg4)
                 fileFormat = (int)MediaControlFileFormat.AMC_FileFormat_MP4;
             else
                 fileFormat = (int)MediaControlFileFormat.AMC_FileFormat_AVI;

@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using AxisVideo;
+using Microsoft.Win32;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace AxisVideo.Tests
+{
+	/// <summary>
+	/// Starts the program's own MainForm as a user would, with a record folder of the test's own
+	/// (the HKCU recording_dir value the program reads), and drives it through its menus, rows and
+	/// timer ticks. The run's HOME is a temporary folder (README's test command), so the registry
+	/// written here is a throwaway one.
+	/// </summary>
+	public sealed class AppDriver : IDisposable
+	{
+		static Mutex running;
+		public readonly string RecordDir;
+		public MainForm Form;
+
+		public AppDriver(string settings = null, string cameras = "")
+		{
+			// The program's own single-instance check makes Main return at once while this mutex is
+			// held; running it still makes AxisVideo the entry assembly, whose name the program
+			// gives its setup file, log and registry key.
+			if (running == null) {
+				bool created;
+				running = new Mutex(true, "AxisRecorder_v4", out created);
+				AppDomain.CurrentDomain.ExecuteAssembly(typeof(MainForm).Assembly.Location);
+			}
+			RecordDir = Path.Combine(Path.GetTempPath(), "axisvideo-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(RecordDir);
+			using (RegistryKey rk = Registry.CurrentUser.CreateSubKey(@"Software\Axis Communications\AXIS Media Control SDK"))
+				rk.SetValue("recording_dir", RecordDir);
+			if (settings != null)
+				File.WriteAllText(SetupFile, "<structure><AxisVideo " + settings + " />" + cameras + "</structure>");
+		}
+
+		public string SetupFile { get { return Path.Combine(RecordDir, "AxisVideo.xml"); } }
+
+		public MainForm Start()
+		{
+			Form = new MainForm();
+			Form.Show();
+			Pump(0.2);
+			return Form;
+		}
+
+		public string Log
+		{
+			get { return string.Concat(Directory.GetFiles(RecordDir, "*_log_.txt").Select(File.ReadAllText)); }
+		}
+
+		public static void Pump(double seconds, Func<bool> until = null)
+		{
+			DateTime end = DateTime.Now.AddSeconds(seconds);
+			while (DateTime.Now < end && (until == null || !until())) {
+				Application.DoEvents();
+				Thread.Sleep(10);
+			}
+		}
+
+		public static void Wait(double seconds, Func<bool> until, string what)
+		{
+			Pump(seconds, until);
+			Assert.True(until(), "timed out waiting for " + what);
+		}
+
+		public ToolStripMenuItem Menu(params string[] path)
+		{
+			ToolStripItemCollection items = Form.MainMenuStrip.Items;
+			ToolStripMenuItem item = null;
+			foreach (string text in path) {
+				item = items.OfType<ToolStripMenuItem>().First(i => i.Text.StartsWith(text));
+				items = item.DropDownItems;
+			}
+			return item;
+		}
+
+		public void Click(params string[] path)
+		{
+			Menu(path).PerformClick();
+		}
+
+		public List<AxisControl> Rows
+		{
+			get { return Form.Controls.OfType<AxisControl>().Where(r => !r.IsDisposed).OrderBy(r => r.Top).ToList(); }
+		}
+
+		public static T Part<T>(Control row, string name) where T : Control
+		{
+			return (T)row.Controls[name];
+		}
+
+		public string Status
+		{
+			get { return Form.Controls.OfType<StatusStrip>().First().Items[0].Text; }
+		}
+
+		public void Dispose()
+		{
+			if (Form != null && !Form.IsDisposed) {
+				Form.Close();
+				Form.Dispose();
+			}
+			Pump(0.1);
+		}
+	}
+}
