@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using AxAXISMEDIACONTROLLib;
 using AxisVideo;
 using Microsoft.Win32;
 using Xunit;
@@ -91,6 +93,22 @@ namespace AxisVideo.Tests
 		public List<AxisControl> Rows
 		{
 			get { return Form.Controls.OfType<AxisControl>().Where(r => !r.IsDisposed).OrderBy(r => r.Top).ToList(); }
+		}
+
+		public static AxisForm View(AxisControl row)
+		{
+			return (AxisForm)typeof(AxisControl).GetField("amcForm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(row);
+		}
+
+		public static AxAxisMediaControl Video(AxisControl row)
+		{
+			return View(row).Controls.OfType<AxAxisMediaControl>().First();
+		}
+
+		/// <summary>Raises a control's Click as a mouse click does.</summary>
+		public static void UserClick(Control control)
+		{
+			typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
 		}
 
 		public static T Part<T>(Control row, string name) where T : Control

@@ -27,13 +27,12 @@ namespace AxisVideo.Tests
 
 		static string StreamUrl(AxisControl row)
 		{
-			Form view = row.FindForm().OwnedForms.OfType<AxisForm>().First(f => f.Text != null && f.Controls.OfType<AxAxisMediaControl>().Any() && ReferenceEquals(f, ViewOf(row)));
-			return view.Controls.OfType<AxAxisMediaControl>().First().MediaURL;
+			return AppDriver.Video(row).MediaURL;
 		}
 
 		static AxisForm ViewOf(AxisControl row)
 		{
-			return (AxisForm)typeof(AxisControl).GetField("amcForm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(row);
+			return AppDriver.View(row);
 		}
 
 		[Fact]
@@ -71,6 +70,137 @@ namespace AxisVideo.Tests
 				Assert.Equal("640x480", AppDriver.Part<ComboBox>(app.Rows[0], "cbResolution").Text);
 				Assert.Equal(new[] { 30, 40, 400, 300 }, new[] { ViewOf(app.Rows[0]).Left, ViewOf(app.Rows[0]).Top, ViewOf(app.Rows[0]).Width, ViewOf(app.Rows[0]).Height });
 				Assert.Equal("http://127.0.0.1/axis-cgi/mjpg/video.cgi?camera=1", AxisMediaType.CompleteURL("127.0.0.1", MediaType.mjpeg));
+			}
+		}
+
+		[Fact]
+		public void SaveSettingsWritesTheSettingsAndEveryRow()
+		{
+			using (AppDriver app = new AppDriver("enablerecord=\"True\" port=\"7102\" left=\"10\" top=\"20\"", Camera)) {
+				app.Start();
+				app.Click("Camera", "fps", "15");
+				app.Click("Camera", "MediaType", "mpeg4");
+				app.Click("Camera", "RecordTime", "2min");
+				app.Click("Camera", "TcpConfirmation");
+				AppDriver.Part<TextBox>(app.Rows[0], "tbTitle").Text = "Yard";
+				AppDriver.Part<CheckBox>(app.Rows[0], "cbRecord").Checked = true;
+				app.Click("File", "SaveSettings");
+
+				XmlDocument xml = new XmlDocument();
+				xml.Load(app.SetupFile);
+				XmlElement sett = (XmlElement)xml.GetElementsByTagName("AxisVideo")[0];
+				Assert.Equal(new[] { "15", "mpeg4", "120", "True", "True", "10", "20" },
+					new[] { "fps", "mediatype", "duration", "tcpconfirmation", "enablerecord", "left", "top" }.Select(sett.GetAttribute));
+				XmlElement row = (XmlElement)xml.GetElementsByTagName("AxisControl")[0];
+				Assert.Equal(new[] { "127.0.0.1", "Yard", "640x480", "True", "", "30", "40", "400", "300" },
+					new[] { "ip", "title", "resolution", "record", "show", "left", "top", "width", "height" }.Select(row.GetAttribute));
+			}
+		}
+
+		[Fact]
+		public void ExitRemovesTheCamerasAndLogsFinish()
+		{
+			using (AppDriver app = new AppDriver("port=\"7103\"", Camera)) {
+				app.Start();
+				AxisControl row = app.Rows[0];
+				app.Click("File", "Exit");
+				AppDriver.Pump(3, () => app.Form.IsDisposed);
+				Assert.True(row.IsDisposed);
+				Assert.EndsWith("> finish", app.Log.Trim());
+			}
+		}
+
+		[Fact]
+		public void AddCameraCopiesTheLastIpAndRemoveCameraDropsTheLastRow()
+		{
+			using (AppDriver app = new AppDriver("port=\"7104\"", "<AxisControl ip=\"127.0.0.3\" />")) {
+				app.Start();
+				app.Click("Camera", "AddCamera");
+				AppDriver.Wait(3, () => app.Rows.Count == 2, "the new row");
+				Assert.Equal("127.0.0.3", app.Rows[1].Ip);
+				Assert.Equal("01", AppDriver.Part<Label>(app.Rows[1], "lbChannel").Text);
+				Assert.Equal("RemoveCamera 01", app.Menu("Camera", "RemoveCamera").Text);
+
+				app.Click("Camera", "RemoveCamera");
+				AppDriver.Wait(3, () => app.Rows.Count == 1, "the row to go");
+				Assert.Equal("RemoveCamera 00", app.Menu("Camera", "RemoveCamera").Text);
+				app.Click("Camera", "RemoveCamera");
+				AppDriver.Wait(3, () => app.Rows.Count == 0, "the last row to go");
+				Assert.Equal("no camera in use", app.Menu("Camera", "no camera").Text);
+			}
+		}
+
+		[Fact]
+		public void MediaTypeFpsAndRecordTimeSetEveryStreamUrlAndTheClipLength()
+		{
+			using (AppDriver app = new AppDriver("port=\"7105\"", Camera + "<AxisControl ip=\"127.0.0.2\" />")) {
+				MainForm form = app.Start();
+				app.Click("Camera", "fps", "20");
+				Assert.Equal("fps(20)", app.Menu("Camera", "fps").Text);
+				Assert.Equal(20, form.Fps);
+				foreach (MediaType type in new[] { MediaType.mpeg4, MediaType.h264, MediaType.mjpeg }) {
+					app.Click("Camera", "MediaType", type.ToString());
+					Assert.Equal("MediaType(" + type + ")", app.Menu("Camera", "MediaType").Text);
+					Assert.Equal(AxisMediaType.CompleteURL("127.0.0.1", type) + "&resolution=640x480&fps=20", StreamUrl(app.Rows[0]));
+					Assert.Equal(AxisMediaType.CompleteURL("127.0.0.2", type) + "&fps=20", StreamUrl(app.Rows[1]));
+				}
+				Assert.StartsWith("axrtsphttp://127.0.0.1/axis-media/media.amp?videocodec=h264", AxisMediaType.CompleteURL("127.0.0.1", MediaType.h264));
+				app.Click("Camera", "fps", "default");
+				Assert.Equal(AxisMediaType.CompleteURL("127.0.0.2", MediaType.mjpeg), StreamUrl(app.Rows[1]));
+				app.Click("Camera", "RecordTime", "30sec");
+				Assert.Equal("RecordTime(30)sec", app.Menu("Camera", "RecordTime").Text);
+				Assert.Equal(30000UL, form.DurationMs);
+			}
+		}
+
+		[Theory]
+		[InlineData("fps=\"50\" duration=\"5\" port=\"7106\"", "fps(30)", "RecordTime(10)sec")]
+		[InlineData("fps=\"30\" duration=\"40000\" port=\"7107\"", "fps(30)", "RecordTime(36000)sec")]
+		public void FpsAndRecordTimeAreKeptWithinTheirBounds(string settings, string fps, string recordTime)
+		{
+			using (AppDriver app = new AppDriver(settings)) {
+				app.Start();
+				Assert.Equal(fps, app.Menu("Camera", "fps").Text);
+				Assert.Equal(recordTime, app.Menu("Camera", "RecordTime").Text);
+			}
+		}
+
+		[Fact]
+		public void RowIpTitleAndChannelClick()
+		{
+			using (AppDriver app = new AppDriver("port=\"7108\"", Camera)) {
+				app.Start();
+				AxisControl row = app.Rows[0];
+				TextBox ip = AppDriver.Part<TextBox>(row, "tbDomain");
+				ip.Text = "127.0.0.5";
+				Assert.Equal("127.0.0.5", row.Ip);
+				Assert.StartsWith("http://127.0.0.5/", StreamUrl(row));
+				Assert.Equal("00_127.0.0.5", row.FileNamePrefix);
+				ip.Text = "127.0.0";
+				Assert.Equal("", row.Ip);
+
+				int collapsed = row.Height;
+				AppDriver.UserClick(AppDriver.Part<Label>(row, "lbChannel"));
+				Assert.True(row.Height > collapsed);
+				AppDriver.UserClick(AppDriver.Part<Label>(row, "lbChannel"));
+				Assert.Equal(collapsed, row.Height);
+			}
+		}
+
+		[Fact]
+		public void AboutOnAnUnregisteredCopyShowsTheRegistrationText()
+		{
+			using (AppDriver app = new AppDriver("port=\"7109\"")) {
+				app.Start();
+				app.Click("Help", "About");
+				About about = Application.OpenForms.OfType<About>().Single();
+				Assert.True(about.Visible);
+				Assert.True(about.textBox2.Visible);
+				Assert.Null(about.okButton.Image);
+				about.okButton.PerformClick();
+				Assert.False(about.Visible);
+				app.Click("Help", "About");
+				Assert.True(about.Visible);
 			}
 		}
 	}
