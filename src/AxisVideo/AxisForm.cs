@@ -406,10 +406,9 @@ namespace AxisVideo
             {
                 if (fileInfoList.Count > 0)
                 {
-                    FileInfo tmpFileInfo = new FileInfo(fileInfoList[fileInfoList.Count - 1].FullName); // for comparing
-                    tmpFileInfo.CreationTime = fileInfoList[0].CreationTime.AddSeconds(archiveSpan.TotalSeconds * mouseClickX / pbTimeLine.Width);
+                    DateTime clickedTime = fileInfoList[0].CreationTime.AddSeconds(archiveSpan.TotalSeconds * mouseClickX / pbTimeLine.Width);
 
-                    int index = fileInfoList.BinarySearch(tmpFileInfo, new FileInfoCreationTimeComparer()); // must be then List sorted by time
+                    int index = fileInfoList.ConvertAll(f => f.CreationTime).BinarySearch(clickedTime); // must be then List sorted by time
                     // The complement of a negative result is the insertion point, i.e. the first
                     // file created after the target. It is then clamped to the last index.
                     if (index < 0) index = ~index;

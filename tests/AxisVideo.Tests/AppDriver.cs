@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -41,10 +42,10 @@ namespace AxisVideo.Tests
 			using (RegistryKey rk = Registry.CurrentUser.CreateSubKey(@"Software\Axis Communications\AXIS Media Control SDK"))
 				rk.SetValue("recording_dir", RecordDir);
 			if (settings != null)
-				File.WriteAllText(SetupFile, "<structure><AxisVideo " + settings + " />" + cameras + "</structure>");
+				File.WriteAllText(SetupFile, "<structure><" + Common.Txt.GetProgramShortFileName() + " " + settings + " />" + cameras + "</structure>");
 		}
 
-		public string SetupFile { get { return Path.Combine(RecordDir, "AxisVideo.xml"); } }
+		public string SetupFile { get { return Path.Combine(RecordDir, Common.Txt.GetProgramShortFileName() + ".xml"); } }
 
 		public MainForm Start()
 		{
@@ -121,13 +122,76 @@ namespace AxisVideo.Tests
 			get { return Form.Controls.OfType<StatusStrip>().First().Items[0].Text; }
 		}
 
+		/// <summary>The repository's stubs folder, found upwards from the test's output folder.</summary>
+		public static string Stubs
+		{
+			get {
+				DirectoryInfo dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+				while (!Directory.Exists(Path.Combine(dir.FullName, "stubs"))) dir = dir.Parent;
+				return Path.Combine(dir.FullName, "stubs");
+			}
+		}
+
+		/// <summary>Runs a command to its end and returns its exit code.</summary>
+		public static int Run(string file, string arguments)
+		{
+			using (Process process = Process.Start(new ProcessStartInfo(file, arguments) { UseShellExecute = false })) {
+				process.WaitForExit();
+				return process.ExitCode;
+			}
+		}
+
 		public void Dispose()
 		{
 			if (Form != null && !Form.IsDisposed) {
+				// The view windows outlive the rows (closing one only hides it): disposed here, on
+				// this thread, or the end of the run would finalize them.
+				Form[] views = Form.OwnedForms;
 				Form.Close();
 				Form.Dispose();
+				foreach (Form view in views.Where(v => !v.IsDisposed)) view.Dispose();
 			}
 			Pump(0.1);
+		}
+	}
+}
+
+namespace AxisVideo.Tests
+{
+	/// <summary>The camera stand-in (stubs/camera.py) serving on a loopback address while it lives.</summary>
+	public sealed class CameraStandIn : IDisposable
+	{
+		readonly Process process;
+
+		public CameraStandIn(string ip, string password = "pass", string resolutions = "1280x720,640x360")
+		{
+			process = Process.Start(new ProcessStartInfo(Path.Combine(AppDriver.Stubs, "camera.py"),
+				"serve --ip " + ip + " --password " + password + " --resolutions \"" + resolutions + "\"") { UseShellExecute = false, RedirectStandardError = true });
+			process.ErrorDataReceived += (s, e) => { };
+			process.BeginErrorReadLine();
+			DateTime end = DateTime.Now.AddSeconds(10);
+			while (!Answers(ip, 21) && DateTime.Now < end) Thread.Sleep(100);
+		}
+
+		static bool Answers(string ip, int port)
+		{
+			try {
+				using (System.Net.Sockets.TcpClient client = new System.Net.Sockets.TcpClient()) client.Connect(ip, port);
+				return true;
+			} catch (System.Net.Sockets.SocketException) {
+				return false;
+			}
+		}
+
+		public static void Motion(string ip, int port)
+		{
+			Assert.Equal(0, AppDriver.Run(Path.Combine(AppDriver.Stubs, "camera.py"), "motion --ip " + ip + " --port " + port));
+		}
+
+		public void Dispose()
+		{
+			process.Kill();
+			process.WaitForExit();
 		}
 	}
 }
