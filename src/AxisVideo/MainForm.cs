@@ -931,7 +931,7 @@ namespace AxisVideo
 		void miShowSetupFile_Click(object sender, EventArgs e)
 		{
 			if (File.Exists(setupFile)){
-				System.Diagnostics.Process.Start("notepad.exe",setupFile);
+				System.Diagnostics.Process.Start("notepad.exe","\""+setupFile+"\"");
 			}
 		}
 

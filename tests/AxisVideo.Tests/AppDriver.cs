@@ -41,8 +41,16 @@ namespace AxisVideo.Tests
 			Directory.CreateDirectory(RecordDir);
 			using (RegistryKey rk = Registry.CurrentUser.CreateSubKey(@"Software\Axis Communications\AXIS Media Control SDK"))
 				rk.SetValue("recording_dir", RecordDir);
-			if (settings != null)
-				File.WriteAllText(SetupFile, "<structure><" + Common.Txt.GetProgramShortFileName() + " " + settings + " />" + cameras + "</structure>");
+			using (RegistryKey rk = Registry.CurrentUser.CreateSubKey(@"Software\" + Common.Txt.GetProgramShortFileName())) {
+				rk.DeleteValue("pw", false);
+				rk.DeleteValue("sw", false);
+			}
+			if (settings != null) WriteSettings(settings, cameras);
+		}
+
+		public void WriteSettings(string settings, string cameras = "")
+		{
+			File.WriteAllText(SetupFile, "<structure><" + Common.Txt.GetProgramShortFileName() + " " + settings + " />" + cameras + "</structure>");
 		}
 
 		public string SetupFile { get { return Path.Combine(RecordDir, Common.Txt.GetProgramShortFileName() + ".xml"); } }
@@ -89,6 +97,25 @@ namespace AxisVideo.Tests
 		public void Click(params string[] path)
 		{
 			Menu(path).PerformClick();
+		}
+
+		/// <summary>
+		/// Clicks a menu item that asks through an InputBox, and answers it with the given text
+		/// once the box is up.
+		/// </summary>
+		public void Answer(string answer, params string[] path)
+		{
+			System.Windows.Forms.Timer answering = new System.Windows.Forms.Timer { Interval = 100 };
+			answering.Tick += (s, e) => {
+				Form box = Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.Modal && f.AcceptButton != null);
+				if (box == null) return;
+				answering.Stop();
+				box.Controls.OfType<TextBox>().Single().Text = answer;
+				((Button)box.AcceptButton).PerformClick();
+			};
+			answering.Start();
+			Click(path);
+			answering.Dispose();
 		}
 
 		public List<AxisControl> Rows

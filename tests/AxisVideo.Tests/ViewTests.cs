@@ -128,5 +128,51 @@ namespace AxisVideo.Tests
 				Assert.False(playFile.Checked);
 			}
 		}
+
+		/// <summary>Runs a disk space test on a 1 MiB tmpfs mounted over the record folder.</summary>
+		static void OnSmallDisk(Action<AppDriver> test)
+		{
+			using (AppDriver app = new AppDriver()) {
+				Assert.Equal(0, AppDriver.Run("mount", "-t tmpfs -o size=1m tmpfs " + app.RecordDir));
+				try {
+					test(app);
+				} finally {
+					app.Dispose();
+					AppDriver.Run("umount", "-l " + app.RecordDir);
+				}
+			}
+		}
+
+		[Fact]
+		public void LowDiskSpaceDeletesTheOldestClipsFirst()
+		{
+			OnSmallDisk(app => {
+				app.WriteSettings("port=\"7125\"");
+				for (int i = 0; i < 10; i++) {
+					string clip = Path.Combine(app.RecordDir, "00_127.0.0.1_2026010" + i + "-120000.asf");
+					File.WriteAllBytes(clip, new byte[100 * 1024]);
+					File.SetLastWriteTime(clip, DateTime.Now.AddHours(i - 10));
+				}
+				app.Start();
+				AppDriver.Wait(3, () => app.Status.StartsWith("freeSpace="), "the disk check");
+				Assert.Equal(Enumerable.Range(2, 8).Select(i => "00_127.0.0.1_2026010" + i + "-120000.asf"), Clips(app, "00"));
+			});
+		}
+
+		[Fact]
+		public void NoFreeSpaceAtAllLogsItAndCloses()
+		{
+			OnSmallDisk(app => {
+				app.WriteSettings("port=\"7126\"");
+				app.Start();
+				try {
+					using (FileStream fill = File.Create(Path.Combine(app.RecordDir, "fill")))
+						while (true) fill.Write(new byte[4096], 0, 4096);
+				} catch (IOException) {
+				}
+				AppDriver.Wait(3, () => app.Form.IsDisposed, "the program to close");
+				Assert.Contains("the record path: \"" + app.RecordDir + "\" cannot be used !", app.Log);
+			});
+		}
 	}
 }
