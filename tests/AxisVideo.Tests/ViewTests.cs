@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -129,50 +130,71 @@ namespace AxisVideo.Tests
 			}
 		}
 
-		/// <summary>Runs a disk space test on a 1 MiB tmpfs mounted over the record folder.</summary>
-		static void OnSmallDisk(Action<AppDriver> test)
+		/// <summary>
+		/// Runs the program itself on a small disk and returns its log and clips once done says so.
+		/// Mono's DriveInfo reads the free space of the path's root, "/", so the program runs
+		/// chrooted into a 4 MiB ext2 image, with the system's folders bound in a mount namespace
+		/// of its own; prepare fills the record folder first.
+		/// </summary>
+		static string RunOnSmallDisk(Action<string> prepare, Func<string, bool> done)
 		{
-			using (AppDriver app = new AppDriver()) {
-				Assert.Equal(0, AppDriver.Run("mount", "-t tmpfs -o size=1m tmpfs " + app.RecordDir));
-				try {
-					test(app);
-				} finally {
-					app.Dispose();
-					AppDriver.Run("umount", "-l " + app.RecordDir);
+			string root = Path.Combine(Path.GetTempPath(), "axisvideo-disk-" + Guid.NewGuid().ToString("N"));
+			string rec = Path.Combine(root, "rec"), registry = Path.Combine(root, "home/.mono/registry/CurrentUser/software/");
+			Directory.CreateDirectory(root);
+			Assert.Equal(0, AppDriver.Run("sh", "-c 'truncate -s 4M " + root + ".img && mkfs.ext2 -q -m 0 " + root + ".img && mount -o loop " + root + ".img " + root + "'"));
+			try {
+				Directory.CreateDirectory(rec);
+				Directory.CreateDirectory(registry + "axis communications/axis media control sdk");
+				File.WriteAllText(registry + "axis communications/axis media control sdk/values.xml", "<values><value name=\"recording_dir\" type=\"string\">/rec</value></values>");
+				Directory.CreateDirectory(registry + "axisvideo");
+				File.WriteAllText(registry + "axisvideo/values.xml", "<values><value name=\"key\" type=\"string\">" + Common.Txt.SimpleCodeString("unregistered") + "</value></values>");
+				File.WriteAllText(Path.Combine(rec, "AxisVideo.xml"), "<structure><AxisVideo port=\"7125\" /></structure>");
+				File.WriteAllText(Path.Combine(rec, DateTime.Now.ToString("yyyyMMdd") + "_AxisVideo_log_.txt"), "prepared" + Environment.NewLine);
+				string[] binds = new[] { "/bin", "/lib", "/lib64", "/usr", "/etc", "/var", "/dev", "/proc", "/tmp", Path.GetDirectoryName(AppDriver.Stubs) }.Where(Directory.Exists).ToArray();
+				foreach (string bind in binds) Directory.CreateDirectory(root + bind);
+				prepare(rec);
+				string script = "root=$1; exe=$2; shift 2; for d in \"$@\"; do mount --rbind \"$d\" \"$root$d\"; done; exec chroot \"$root\" env HOME=/home mono \"$exe\"";
+				using (Process program = Process.Start(new ProcessStartInfo("unshare", "-m sh -c '" + script + "' sh " + root + " " + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AxisVideo.exe") + " " + string.Join(" ", binds)) { UseShellExecute = false })) {
+					AppDriver.Wait(20, () => done(rec), "the disk check");
+					if (!program.HasExited) program.Kill();
+					program.WaitForExit();
 				}
+				return File.ReadAllText(Directory.GetFiles(rec, "*_log_.txt").Single()) + string.Join("\n", Directory.GetFiles(rec, "*.asf").Select(Path.GetFileName).OrderBy(n => n));
+			} finally {
+				AppDriver.Run("umount", "-l " + root);
+				File.Delete(root + ".img");
 			}
 		}
 
 		[Fact]
 		public void LowDiskSpaceDeletesTheOldestClipsFirst()
 		{
-			OnSmallDisk(app => {
-				app.WriteSettings("port=\"7125\"");
+			string clip = "00_127.0.0.1_2026010{0}-120000.asf";
+			string result = RunOnSmallDisk(rec => {
 				for (int i = 0; i < 10; i++) {
-					string clip = Path.Combine(app.RecordDir, "00_127.0.0.1_2026010" + i + "-120000.asf");
-					File.WriteAllBytes(clip, new byte[100 * 1024]);
-					File.SetLastWriteTime(clip, DateTime.Now.AddHours(i - 10));
+					File.WriteAllBytes(Path.Combine(rec, string.Format(clip, i)), new byte[370 * 1024]);
+					File.SetLastWriteTime(Path.Combine(rec, string.Format(clip, i)), DateTime.Now.AddHours(i - 10));
 				}
-				app.Start();
-				AppDriver.Wait(3, () => app.Status.StartsWith("freeSpace="), "the disk check");
-				Assert.Equal(Enumerable.Range(2, 8).Select(i => "00_127.0.0.1_2026010" + i + "-120000.asf"), Clips(app, "00"));
-			});
+			}, rec => Directory.GetFiles(rec, "*.asf").Length < 10);
+			Assert.EndsWith(string.Join("\n", Enumerable.Range(2, 8).Select(i => string.Format(clip, i))), result);
 		}
 
 		[Fact]
 		public void NoFreeSpaceAtAllLogsItAndCloses()
 		{
-			OnSmallDisk(app => {
-				app.WriteSettings("port=\"7126\"");
-				app.Start();
+			string result = RunOnSmallDisk(rec => {
 				try {
-					using (FileStream fill = File.Create(Path.Combine(app.RecordDir, "fill")))
+					using (FileStream fill = File.Create(Path.Combine(rec, "fill")))
 						while (true) fill.Write(new byte[4096], 0, 4096);
 				} catch (IOException) {
 				}
-				AppDriver.Wait(3, () => app.Form.IsDisposed, "the program to close");
-				Assert.Contains("the record path: \"" + app.RecordDir + "\" cannot be used !", app.Log);
-			});
+				// A last free block or two still take small files of their own.
+				try {
+					for (int i = 0; i < 100; i++) File.WriteAllBytes(Path.Combine(rec, "fill" + i), new byte[1024]);
+				} catch (IOException) {
+				}
+			}, rec => File.ReadAllText(Directory.GetFiles(rec, "*_log_.txt").Single()).Contains("finish"));
+			Assert.Contains("the record path: \"/rec\" cannot be used !", result);
 		}
 	}
 }
