@@ -183,6 +183,7 @@ namespace AxAXISMEDIACONTROLLib
                 return;
             }
             source = mediaURL;
+            duration = 0;
             Uri uri;
             try
             {
@@ -219,7 +220,6 @@ namespace AxAXISMEDIACONTROLLib
 
         void begin()
         {
-            duration = fromFile ? duration : 0;
             frames = 0;
             started = DateTime.Now;
             setStatus(Opening);

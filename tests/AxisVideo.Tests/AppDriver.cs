@@ -200,7 +200,7 @@ namespace AxisVideo.Tests
 			while (!Answers(ip, 21) && DateTime.Now < end) Thread.Sleep(100);
 		}
 
-		static bool Answers(string ip, int port)
+		public static bool Answers(string ip, int port)
 		{
 			try {
 				using (System.Net.Sockets.TcpClient client = new System.Net.Sockets.TcpClient()) client.Connect(ip, port);

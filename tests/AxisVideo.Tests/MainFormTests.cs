@@ -1,11 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net.Sockets;
-using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
-using AxAXISMEDIACONTROLLib;
 using Xunit;
 
 namespace AxisVideo.Tests
@@ -17,22 +14,12 @@ namespace AxisVideo.Tests
 
 		static bool Listening(int port)
 		{
-			try {
-				using (TcpClient client = new TcpClient()) client.Connect("127.0.0.1", port);
-				return true;
-			} catch (SocketException) {
-				return false;
-			}
+			return CameraStandIn.Answers("127.0.0.1", port);
 		}
 
 		static string StreamUrl(AxisControl row)
 		{
 			return AppDriver.Video(row).MediaURL;
-		}
-
-		static AxisForm ViewOf(AxisControl row)
-		{
-			return AppDriver.View(row);
 		}
 
 		[Fact]
@@ -68,8 +55,7 @@ namespace AxisVideo.Tests
 				Assert.Equal(new[] { "127.0.0.1", "127.0.0.2" }, app.Rows.Select(r => r.Ip));
 				Assert.Equal("Gate", AppDriver.Part<TextBox>(app.Rows[0], "tbTitle").Text);
 				Assert.Equal("640x480", AppDriver.Part<ComboBox>(app.Rows[0], "cbResolution").Text);
-				Assert.Equal(new[] { 30, 40, 400, 300 }, new[] { ViewOf(app.Rows[0]).Left, ViewOf(app.Rows[0]).Top, ViewOf(app.Rows[0]).Width, ViewOf(app.Rows[0]).Height });
-				Assert.Equal("http://127.0.0.1/axis-cgi/mjpg/video.cgi?camera=1", AxisMediaType.CompleteURL("127.0.0.1", MediaType.mjpeg));
+				Assert.Equal(new[] { 30, 40, 400, 300 }, new[] { AppDriver.View(app.Rows[0]).Left, AppDriver.View(app.Rows[0]).Top, AppDriver.View(app.Rows[0]).Width, AppDriver.View(app.Rows[0]).Height });
 			}
 		}
 
@@ -145,6 +131,7 @@ namespace AxisVideo.Tests
 					Assert.Equal(AxisMediaType.CompleteURL("127.0.0.2", type) + "&fps=20", StreamUrl(app.Rows[1]));
 				}
 				Assert.StartsWith("axrtsphttp://127.0.0.1/axis-media/media.amp?videocodec=h264", AxisMediaType.CompleteURL("127.0.0.1", MediaType.h264));
+				Assert.Equal("http://127.0.0.1/axis-cgi/mjpg/video.cgi?camera=1", AxisMediaType.CompleteURL("127.0.0.1", MediaType.mjpeg));
 				app.Click("Camera", "fps", "default");
 				Assert.Equal(AxisMediaType.CompleteURL("127.0.0.2", MediaType.mjpeg), StreamUrl(app.Rows[1]));
 				app.Click("Camera", "RecordTime", "30sec");
