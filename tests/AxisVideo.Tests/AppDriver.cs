@@ -179,6 +179,7 @@ namespace AxisVideo.Tests
 				foreach (Form view in views.Where(v => !v.IsDisposed)) view.Dispose();
 			}
 			Pump(0.1);
+			Directory.Delete(RecordDir, true);
 		}
 	}
 }
