@@ -21,9 +21,9 @@ namespace AxisVideo.Tests
 			return Directory.GetFiles(app.RecordDir, prefix + "_*.asf").Select(Path.GetFileName).OrderBy(n => n).ToArray();
 		}
 
-		static void MouseClick(Control control, int x, int y)
+		static void MouseEvent(Control control, string raise, int x, int y)
 		{
-			typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
+			typeof(Control).GetMethod(raise, BindingFlags.NonPublic | BindingFlags.Instance)
 				.Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
 		}
 
@@ -120,10 +120,13 @@ namespace AxisVideo.Tests
 				Assert.Matches(@"^00_127\.0\.0\.1 \(\d/3sec\)$", AppDriver.View(row).Text);
 
 				PictureBox timeline = AppDriver.View(row).Controls.OfType<PictureBox>().Single();
-				MouseClick(timeline, timeline.Width / 2, 2);
+				MouseEvent(timeline, "OnMouseClick", timeline.Width / 2, 2);
 				Assert.InRange(video.CurrentPosition64, 1400UL, 1700UL);
-				MouseClick(timeline, timeline.Width / 4, timeline.Height - 2);
+				MouseEvent(timeline, "OnMouseClick", timeline.Width / 4, timeline.Height - 2);
 				AppDriver.Wait(4, () => video.MediaFile == clips[1], "the clip at the clicked time");
+				MouseEvent(timeline, "OnMouseMove", timeline.Width / 4, timeline.Height - 2);
+				string tip = (string)typeof(AxisForm).GetField("tooltipMsg", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AppDriver.View(row));
+				Assert.InRange(DateTime.Parse(tip), DateTime.Now.AddMinutes(-137), DateTime.Now.AddMinutes(-133));
 
 				record.Checked = true;
 				Assert.False(playFile.Checked);
