@@ -164,11 +164,11 @@ namespace AxAXISMEDIACONTROLLib
         {
             Stop();
             clock.Start();
+            source = fromFile ? mediaFile : mediaURL;
+            fps = DefaultFps;
+            duration = 0;
             if (fromFile)
             {
-                source = mediaFile;
-                fps = DefaultFps;
-                duration = 0;
                 try
                 {
                     string[] lines = File.ReadAllLines(mediaFile);
@@ -182,8 +182,6 @@ namespace AxAXISMEDIACONTROLLib
                 begin();
                 return;
             }
-            source = mediaURL;
-            duration = 0;
             Uri uri;
             try
             {
@@ -194,7 +192,6 @@ namespace AxAXISMEDIACONTROLLib
                 raiseError(ex);
                 return;
             }
-            fps = DefaultFps;
             foreach (string part in uri.Query.TrimStart('?').Split('&'))
                 if (part.StartsWith("fps=")) int.TryParse(part.Substring(4), out fps);
             // Any scheme without a port of its own, axrtsphttp among them, goes to port 80 as http does.
