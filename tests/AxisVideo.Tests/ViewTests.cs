@@ -37,7 +37,7 @@ namespace AxisVideo.Tests
 				AxisForm view = AppDriver.View(row);
 				show.Checked = true;
 				Assert.True(view.Visible);
-				AppDriver.Wait(5, () => app.Status.StartsWith("00_") , "the camera's error");
+				AppDriver.Wait(5, () => app.Status.StartsWith("00_"), "the camera's error");
 				string error = app.Status;
 				Assert.Contains("refused", error);
 				AppDriver.Pump(3);
