@@ -1,9 +1,9 @@
 // Stand-in for the Axis Media Control ActiveX (namespaces AxAXISMEDIACONTROLLib and
 // AXISMEDIACONTROLLib), a video renderer and camera client that can't be had here (see README.md).
 // It decodes no video: Play() connects to the camera named in MediaURL and counts frames at the
-// rate the URL asks for; while recording, each frame appends a line with its position in ms to the
-// record file; a file set in MediaFile plays for the length its last line gives. It paints the
-// source and the position as text.
+// rate the URL asks for; while recording, each frame appends a line with its position in ms, counted
+// from the StartRecordMedia call, to the record file; a file set in MediaFile plays for the length its
+// last line gives. It paints the source and the position as text.
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -111,6 +111,7 @@ namespace AxAXISMEDIACONTROLLib
         int status;
         int fps;
         int frames;
+        int recordFrom;
         ulong duration;
         DateTime started;
         DateTime pausedAt;
@@ -251,6 +252,7 @@ namespace AxAXISMEDIACONTROLLib
             try
             {
                 record = new StreamWriter(fileName);
+                recordFrom = frames;
             }
             catch (Exception ex)
             {
@@ -304,7 +306,7 @@ namespace AxAXISMEDIACONTROLLib
             ulong position = CurrentPosition64;
             int drawn = (int)(position * (ulong)fps / 1000);
             for (; frames < drawn; frames++)
-                if (record != null) record.WriteLine(((ulong)(frames + 1) * 1000 / (ulong)fps).ToString());
+                if (record != null) record.WriteLine(((ulong)(frames + 1 - recordFrom) * 1000 / (ulong)fps).ToString());
             if (record != null) record.Flush();
             if (fromFile && position >= duration) setStatus(0);
             Invalidate();

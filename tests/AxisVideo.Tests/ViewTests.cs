@@ -69,6 +69,10 @@ namespace AxisVideo.Tests
 				TimeSpan apart = DateTime.ParseExact(clips[1].Substring(13, 15), "yyyyMMdd-HHmmss", null) - DateTime.ParseExact(clips[0].Substring(13, 15), "yyyyMMdd-HHmmss", null);
 				Assert.InRange(apart.TotalSeconds, 10, 12.5);
 				Assert.InRange(File.ReadAllLines(Path.Combine(app.RecordDir, clips[0])).Length, 10 * 30, 12 * 30);
+				string secondClip = Path.Combine(app.RecordDir, clips[1]);
+				AppDriver.Wait(2, () => new FileInfo(secondClip).Length > 0, "the second clip's first frame");
+				using (StreamReader second = new StreamReader(new FileStream(secondClip, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+					Assert.InRange(int.Parse(second.ReadLine()), 1, 999);
 			}
 		}
 
