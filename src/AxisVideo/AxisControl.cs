@@ -420,14 +420,14 @@ namespace AxisVideo
 		}
 
 		/// <summary>
-		/// Terminated makes the next tick finish without restarting. If the timer is disabled, a
-		/// tick is running, so messages are pumped until that tick sets TerminatedComplete. If it
-		/// is enabled, no tick is active and waiting is skipped.
+		/// Terminated makes the next tick finish without restarting. If the timer is enabled,
+		/// messages are pumped until that tick sets TerminatedComplete. If it is disabled, no tick
+		/// will come and waiting is skipped.
 		/// </summary>
 		protected override void Dispose(bool disposing)
 		{
 			Terminated = true;
-			TerminatedComplete = timer1.Enabled;
+			TerminatedComplete = !timer1.Enabled;
 			while (!TerminatedComplete) Application.DoEvents();
 			amcForm.Close();
 			Application.DoEvents();
@@ -476,7 +476,7 @@ namespace AxisVideo
 			}
 
 			// File playback and recording are mutually exclusive whenever recording is enabled.
-			if (main.EnableRecord) cbRecord.Checked = !cbPlayFile.Checked;
+			if (main.EnableRecord && cbPlayFile.Checked) cbRecord.Checked = false;
 		}
 
 		private void lbBrand_Click(object sender, EventArgs e)

@@ -373,13 +373,13 @@ namespace AxisVideo
 
         /// <summary>
         /// Disposal waits for the timer to finish. Terminated tells the tick to stop rescheduling
-        /// itself, and the loop pumps messages until the tick sets TerminatedComplete. If the timer
-        /// is already stopped, the wait is skipped entirely.
+        /// itself, and the loop pumps messages until the next tick sets TerminatedComplete. If the
+        /// timer is already stopped, no tick will come and the wait is skipped entirely.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
             Terminated = true;
-            TerminatedComplete = timer1.Enabled;
+            TerminatedComplete = !timer1.Enabled;
             // Application.DoEvents is what lets a pending Tick run on this UI thread. Without it
             // this loop would never end.
             while (!TerminatedComplete)

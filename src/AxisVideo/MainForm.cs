@@ -132,9 +132,9 @@ namespace AxisVideo
 				Txt.AddBugToFile("","MainForm90",ex);
 			}
 			try {
-				// Every setting below falls back to a default when the attribute is missing or
-				// does not parse, because Convert throws on an empty string.
-				XmlElement Sett=(XmlElement)XML.DocumentElement.GetElementsByTagName(xmlAppTag)[0];
+				// Every setting below falls back to a default when the program's element or the
+				// attribute is missing or does not parse, because Convert throws on an empty string.
+				XmlElement Sett=(XmlElement)XML.DocumentElement?.GetElementsByTagName(xmlAppTag)[0]??XML.CreateElement(xmlAppTag);
 				try{
 					Txt.Debug=Convert.ToBoolean(Sett.GetAttribute("debug"));
 				}catch(Exception){
@@ -579,9 +579,9 @@ namespace AxisVideo
 			Text=shortAppName+" is closing ... wait, please ...";
 			Application.DoEvents();
 			Terminated = true;
-			// If the timer is stopped, a tick is in progress, so closing spins on DoEvents until
-			// that tick finishes; if it is running, the next tick returns at once.
-			TerminatedComplete=timer1.Enabled;
+			// If the timer is running, closing spins on DoEvents until the next tick sees
+			// Terminated and sets TerminatedComplete; if it is stopped, no tick will come.
+			TerminatedComplete=!timer1.Enabled;
 			while(!TerminatedComplete){
 				Application.DoEvents();
 			}

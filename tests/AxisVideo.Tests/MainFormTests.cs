@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using Xunit;
@@ -22,10 +23,13 @@ namespace AxisVideo.Tests
 			return AppDriver.Video(row).MediaURL;
 		}
 
-		[Fact]
-		public void FirstStartCreatesTheSetupFileAndUsesDefaults()
+		[Theory]
+		[InlineData(null)]
+		[InlineData("<structure><AxisControl ip=\"127.0.0.1\" /></structure>")]
+		public void FirstStartCreatesTheSetupFileAndUsesDefaults(string setupWithoutProgramSettings)
 		{
 			using (AppDriver app = new AppDriver()) {
+				if (setupWithoutProgramSettings != null) File.WriteAllText(app.SetupFile, setupWithoutProgramSettings);
 				app.Start();
 				Assert.True(File.Exists(app.SetupFile));
 				Assert.Equal("MediaType(mjpeg)", app.Menu("Camera", "MediaType").Text);
@@ -33,7 +37,7 @@ namespace AxisVideo.Tests
 				Assert.Equal("RecordTime(60)sec", app.Menu("Camera", "RecordTime").Text);
 				Assert.False(app.Menu("Camera", "TcpConfirmation").Checked);
 				Assert.False(app.Menu("Camera", "RecordTime").Visible);
-				Assert.Empty(app.Rows);
+				Assert.Equal(setupWithoutProgramSettings == null ? 0 : 1, app.Rows.Count);
 				Assert.True(Listening(7004));
 				Assert.Contains("-------------- start --------------", app.Log);
 			}
@@ -94,6 +98,35 @@ namespace AxisVideo.Tests
 				Assert.True(row.IsDisposed);
 				Assert.EndsWith("> finish", app.Log.Trim());
 			}
+		}
+
+		[Fact]
+		public void ExitEndsWhenATickLeftTheTimersStopped()
+		{
+			using (AppDriver app = new AppDriver("port=\"7110\"", Camera)) {
+				app.Start();
+				AxisControl row = app.Rows[0];
+				// A tick that throws midway leaves its timer stopped, and no tick comes after it.
+				object[] parts = { app.Form, row, AppDriver.View(row) };
+				foreach (object part in parts) ((Timer)Field(part, "timer1").GetValue(part)).Stop();
+				bool hung = false;
+				using (Timer watchdog = new Timer { Interval = 3000 }) {
+					watchdog.Tick += (s, e) => {
+						hung = true;
+						foreach (object part in parts) Field(part, "TerminatedComplete").SetValue(part, true);
+					};
+					watchdog.Start();
+					app.Click("File", "Exit");
+					AppDriver.Pump(3, () => app.Form.IsDisposed && parts.All(p => ((Control)p).IsDisposed));
+				}
+				Assert.False(hung);
+				Assert.True(parts.All(p => ((Control)p).IsDisposed));
+			}
+		}
+
+		static FieldInfo Field(object part, string name)
+		{
+			return part.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
 		}
 
 		[Fact]

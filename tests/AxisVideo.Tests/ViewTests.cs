@@ -132,6 +132,9 @@ namespace AxisVideo.Tests
 				string tip = (string)typeof(AxisForm).GetField("tooltipMsg", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AppDriver.View(row));
 				Assert.InRange(DateTime.Parse(tip), DateTime.Now.AddMinutes(-137), DateTime.Now.AddMinutes(-133));
 
+				playFile.Checked = false;
+				Assert.False(record.Checked);
+				playFile.Checked = true;
 				record.Checked = true;
 				Assert.False(playFile.Checked);
 			}
