@@ -115,9 +115,10 @@ namespace Common
         {
             if (!this.IsOpen) return;
             
-            // A packet is a quarter of what can go out within the write timeout. Example: 500 ms
-            // at 9600 baud with 8 data bits gives 0.5*1200/4 = 150 bytes.
-            int PacketSize = Convert.ToInt32(WriteTimeout/1000d*(BaudRate/DataBits)/4d);
+            // A packet is a quarter of what can go out within the write timeout, and at least one
+            // byte (an infinite timeout, -1, gives none). Example: 500 ms at 9600 baud with 8 data
+            // bits gives 0.5*1200/4 = 150 bytes.
+            int PacketSize = Math.Max(1, Convert.ToInt32(WriteTimeout/1000d*(BaudRate/DataBits)/4d));
             int BytesSent = 0;
 
            while (BytesSent < data.Length)

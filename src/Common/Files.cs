@@ -171,7 +171,7 @@ namespace Common
         public static int Compare256bytes(FileInfo f1, FileInfo f2)
         {
             if (!f1.Exists)
-                return -1;
+                return f2.Exists ? -1 : 0;
             if (!f2.Exists)
                 return 1;
 

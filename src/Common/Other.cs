@@ -117,6 +117,10 @@ namespace Common
             {
                 return false;
             }
+            finally
+            {
+                P.Dispose();
+            }
         }        
 
         /// <param name="Ms">Millisec</param>

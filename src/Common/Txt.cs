@@ -126,7 +126,7 @@ namespace Common
 			Encoding newFileEncoding;
 			switch( decodingMode ) {
 				case Decoding.CodeToCode:
-					newFileEncoding = Encoding.GetEncoding( encodingName );
+					newFileEncoding = encodingName == "" ? oldFileEncoding : Encoding.GetEncoding( encodingName );
 					break;
 				case Decoding.CodeToUtf8:
 					newFileEncoding = Encoding.UTF8;
@@ -226,7 +226,7 @@ namespace Common
 		{
 			string sh = Source;
 			string CountBlankLines = "";
-			for( int i = 0; i < Count; i++ ) {
+			for( int i = 0; i <= Count; i++ ) {
 				CountBlankLines += Environment.NewLine;
 			}
 			string sh0 = "";
@@ -528,6 +528,7 @@ namespace Common
 
 			DialogResult dialogResult = form.ShowDialog();
 			value = textBox.Text;
+			form.Dispose();
 			return dialogResult;
 		}
 		#endregion
@@ -749,7 +750,7 @@ namespace Common
 		/// <param name="Text">text to change (string)</param>
 		/// <param name="Name">name of parameter (string)</param>
 		/// <param name="Value">new value of parameter (string)</param>
-		public static void ParSetValue( string Text , string Name , string Value )
+		public static void ParSetValue( ref string Text , string Name , string Value )
 		{
 			string oldValue = ParValue( Text , Name );	// old value (before new)
 			if( oldValue != "" ) {
@@ -966,7 +967,7 @@ namespace Common
 				sh = sh.Substring( p + 1 );
 			}
 			p = sh.LastIndexOf( ")" );
-			if( p > 0 ) {
+			if( p >= 0 ) {
 				sh = sh.Substring( 0 , p );
 			}
 			return sh;
