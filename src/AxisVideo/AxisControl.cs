@@ -248,7 +248,7 @@ namespace AxisVideo
 			}
 
 			string res;
-			string baseFtp = @"ftp://" + main.User + @":" + main.Pw + @"@" + Ip + @"/";
+			string baseFtp = @"ftp://" + Uri.EscapeDataString(main.User) + @":" + Uri.EscapeDataString(main.Pw) + @"@" + Ip + @"/";
 
 			// Ticks are one second apart, so this counts seconds spent busy. After 20, the client
 			// is replaced, which also drops the handlers attached to the old one.
@@ -267,8 +267,8 @@ namespace AxisVideo
 				try
 				{
 					lbBrand.Text = @"?";
-					// A handler is attached on each request. That is harmless here only because
-					// the client is replaced after a stall.
+					// The handler is detached first, so each client keeps only one.
+					webClient.DownloadStringCompleted -= onDownloadBrand;
 					webClient.DownloadStringCompleted += onDownloadBrand;
 					webClient.DownloadStringAsync(new Uri(baseFtp + @"etc/sysconfig/brand.conf"));
 				}
@@ -289,8 +289,8 @@ namespace AxisVideo
 				{
 					try
 					{
-						WebClient client = new WebClient();
-						FileContent = client.DownloadString(baseFtp + @"usr/etc/param/par_image_appearance.conf");
+						using (WebClient client = new WebClient())
+							FileContent = client.DownloadString(baseFtp + @"usr/etc/param/par_image_appearance.conf");
 					}
 					catch (Exception exception)
 					{

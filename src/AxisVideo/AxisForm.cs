@@ -206,7 +206,10 @@ namespace AxisVideo
 
             grTimeLine = Graphics.FromImage(bm);
             grTimeLine.FillRectangle(Brushes.LightGray, 0, pbTimeLine.Height / 2, pbTimeLine.Width, pbTimeLine.Height / 2);
+            // A replaced bitmap is disposed once neither the background nor the image shows it.
+            Image oldBackground = pbTimeLine.BackgroundImage;
             pbTimeLine.BackgroundImage = bm;
+            if (oldBackground != null && oldBackground != bm && oldBackground != pbTimeLine.Image) oldBackground.Dispose();
             pbTimeLine.Refresh();
             if (archiveSpan > TimeSpan.Zero)
             {
@@ -226,6 +229,7 @@ namespace AxisVideo
                     }
                 }
             }
+            grTimeLine.Dispose();
             doPaintProgressBar = false;
         }
 
@@ -590,20 +594,23 @@ namespace AxisVideo
                         // archivePosX before the red one is drawn at the new position.
                         bm = new Bitmap(bm, pbTimeLine.Width, pbTimeLine.Height);
                         grTimeLine = Graphics.FromImage(bm);
-                        grTimeLine.DrawLine(new Pen(Color.Gray), archivePosX, pbTimeLine.Height / 2, archivePosX, pbTimeLine.Height - 1);
+                        grTimeLine.DrawLine(Pens.Gray, archivePosX, pbTimeLine.Height / 2, archivePosX, pbTimeLine.Height - 1);
                         {
                             DateTime newPos = fileInfoList[currentFileIndex].CreationTime.AddMilliseconds((double)curPos);
                             archivePosX = (int)((pbTimeLine.Width - 1) * (newPos - fileInfoList[0].CreationTime).TotalMilliseconds / archiveSpan.TotalMilliseconds);
-                            grTimeLine.DrawLine(new Pen(Color.Red), archivePosX, pbTimeLine.Height / 2, archivePosX, pbTimeLine.Height - 1);
+                            grTimeLine.DrawLine(Pens.Red, archivePosX, pbTimeLine.Height / 2, archivePosX, pbTimeLine.Height - 1);
                         }
                         int h2 = pbTimeLine.Height / 2;
                         // The upper half shows progress within the clip. For example, 30 s of 60 s
                         // at a width of 344 fills to x=172.
                         int piX = pbTimeLine.Width * (int)curPos / durationMs;
                         grTimeLine.FillRectangle(Brushes.Gray, 0, 1, piX + 1, h2 - 2);
-                        grTimeLine.DrawLine(new Pen(Color.Red), piX + 1, 1, piX + 1, h2 - 2);
+                        grTimeLine.DrawLine(Pens.Red, piX + 1, 1, piX + 1, h2 - 2);
                         grTimeLine.FillRectangle(Brushes.LightGray, piX + 2, 1, pbTimeLine.Width - piX, h2 - 2);
+                        grTimeLine.Dispose();
+                        Image oldImage = pbTimeLine.Image;
                         pbTimeLine.Image = bm;
+                        if (oldImage != null && oldImage != pbTimeLine.BackgroundImage) oldImage.Dispose();
                         pbTimeLine.Refresh();
                     }
                 }

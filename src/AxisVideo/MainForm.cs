@@ -317,12 +317,13 @@ namespace AxisVideo
 						// every camera whose address matches the sender gets the message, and
 						// unknown senders are only logged.
 						if (NeedTcpConfirmation){
-							foreach(AxisControl axiscamera in axisCamera){
-								if (ipClient.Equals(IPAddress.Parse(axiscamera.Ip))){
-									axiscamera.ProcessMotionSignal(msg);
-									found=true;
+							lock(guard)
+								foreach(AxisControl axiscamera in axisCamera){
+									if (IPAddress.TryParse(axiscamera.Ip,out IPAddress ipCamera)&&ipClient.Equals(ipCamera)){
+										axiscamera.ProcessMotionSignal(msg);
+										found=true;
+									}
 								}
-							}
 							if (!found)
 								Txt.AddNowToFile(LogPath,"Tcp from "+ipClient+" ("+msg+")");
 						}
@@ -455,7 +456,8 @@ namespace AxisVideo
 			axiscamera.Left=8;
 			if (ncamera==0)
 				axiscamera.Top=menuStrip1.Top + menuStrip1.Height + 8;
-			axisCamera.Add(axiscamera);
+			lock(guard)
+				axisCamera.Add(axiscamera);
 			TuneLayout(true);
 		}
 		
@@ -515,11 +517,10 @@ namespace AxisVideo
 					Txt.AddNowToFile(LogPath," dtFreeSpace="+dtFreeSpaceSpan.ToString()+" freeSpace="+freeSpace.ToString());
 
 				// Zero free space, or a DriveInfo failure that leaves it at zero, is treated as an
-				// unusable record path; the timer is restarted first so the closing handler, which
-				// waits on TerminatedComplete, is released on the next tick.
+				// unusable record path; the timer stays stopped, so the closing handler doesn't
+				// wait for a tick, which can't come while this one runs.
 				if (freeSpace==0){
 					Txt.AddNowToFile(LogPath,"the record path: \""+LogPath+"\" cannot be used !");
-					timer1.Start();
 					Close();
 					return;
 				}
@@ -664,7 +665,8 @@ namespace AxisVideo
 			int numCam=axisCamera.Count;
 			if (numCam>0){
 				removeCamera(axisCamera[numCam-1]);
-				axisCamera.RemoveAt(numCam-1);
+				lock(guard)
+					axisCamera.RemoveAt(numCam-1);
 				if (numCam>1)
 					miRemoveCamera.Text="RemoveCamera "+(numCam-2).ToString("00");
 				else

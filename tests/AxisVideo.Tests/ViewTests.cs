@@ -82,18 +82,18 @@ namespace AxisVideo.Tests
 			string settings = "enablerecord=\"True\" duration=\"10\" tcpconfirmation=\"True\" port=\"7123\"";
 			using (new CameraStandIn("127.0.0.1"))
 			using (new CameraStandIn("127.0.0.2"))
-			using (AppDriver app = new AppDriver(settings, "<AxisControl ip=\"127.0.0.1\" record=\"True\" /><AxisControl ip=\"127.0.0.2\" record=\"True\" />")) {
+			using (AppDriver app = new AppDriver(settings, "<AxisControl /><AxisControl ip=\"127.0.0.1\" record=\"True\" /><AxisControl ip=\"127.0.0.2\" record=\"True\" />")) {
 				app.Start();
-				AppDriver.Wait(5, () => Clips(app, "00").Length == 1 && Clips(app, "01").Length == 1, "the first clips");
-				string kept = Clips(app, "00")[0], dropped = Clips(app, "01")[0];
+				AppDriver.Wait(5, () => Clips(app, "01").Length == 1 && Clips(app, "02").Length == 1, "the first clips");
+				string kept = Clips(app, "01")[0], dropped = Clips(app, "02")[0];
 				CameraStandIn.Motion("127.0.0.1", 7123);
 				CameraStandIn.Motion("127.0.0.9", 7123);
 				AppDriver.Wait(30, () => !File.Exists(Path.Combine(app.RecordDir, dropped)), "the unconfirmed clip to go");
 				AppDriver.Pump(2);
 				Assert.True(File.Exists(Path.Combine(app.RecordDir, kept)));
-				Assert.Contains("00 (motion)", app.Log);
+				Assert.Contains("01 (motion)", app.Log);
 				Assert.Contains("Tcp from 127.0.0.9 (motion)", app.Log);
-				Assert.DoesNotContain("01 (motion)", app.Log);
+				Assert.DoesNotContain("02 (motion)", app.Log);
 			}
 		}
 
