@@ -251,7 +251,7 @@ namespace AxisVideo
 			string baseFtp = @"ftp://" + Uri.EscapeDataString(main.User) + @":" + Uri.EscapeDataString(main.Pw) + @"@" + Ip + @"/";
 
 			// Ticks are one second apart, so this counts seconds spent busy. After 20, the client
-			// is replaced, which also drops the handlers attached to the old one.
+			// is replaced, which also drops the handler attached to the old one.
 			if (webClient.IsBusy) brandRequestTime++;
 			if (brandRequestTime > 20) // 20 seconds
 			{
