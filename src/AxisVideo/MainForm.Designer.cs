@@ -298,7 +298,7 @@ namespace AxisVideo
 			this.mi20sec.Name = "mi20sec";
 			this.mi20sec.Size = new System.Drawing.Size(107, 22);
 			this.mi20sec.Text = "20sec";
-			this.mi20sec.Click += new System.EventHandler(this.toolStripMenuItem2_Click);
+			this.mi20sec.Click += new System.EventHandler(this.mi20sec_Click);
 			// 
 			// mi30sec
 			// 

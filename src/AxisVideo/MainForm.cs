@@ -16,7 +16,7 @@ namespace AxisVideo
 	{
 		public Boolean		SetupMode			       =false;
 		
-		public	string		mainkey;
+		public	string		setupPassword;
 		public readonly string User;
 		private string		pw;
 		private object		guard			            =new object();
@@ -88,16 +88,15 @@ namespace AxisVideo
 		private ToolStripMenuItem miPw;
 		private ToolStripMenuItem miSetupPassword;
 		private string			logPath;
-		private string		sw						  ="";
 		
 		[STAThread]
 		static void Main(string[] Args)
 		{
-			bool dummy;
+			bool createdNew;
 			// The mutex is created already owned; the out flag is false when the name exists, so a
 			// second copy returns before any form is built.
-			System.Threading.Mutex singleton = new System.Threading.Mutex(true, "AxisRecorder_v4", out dummy);
-			if (!dummy) {
+			System.Threading.Mutex singleton = new System.Threading.Mutex(true, "AxisRecorder_v4", out createdNew);
+			if (!createdNew) {
 				// Another instance was already running.
 				return;
 			}
@@ -168,10 +167,8 @@ namespace AxisVideo
 				if (User=="") User="root";
 				// When no setup password is stored, the default one is used.
 				pw=Txt.SimpleDeCodeString(Txt.GetReg("pw"));
-				sw=Txt.SimpleDeCodeString(Txt.GetReg("sw"));
-				if (sw=="") sw="ava";
-				
-				mainkey=sw;
+				setupPassword=Txt.SimpleDeCodeString(Txt.GetReg("sw"));
+				if (setupPassword=="") setupPassword="ava";
 					
 				var key=Txt.GetReg("key");
 				if (key=="") Txt.SetReg("key",Txt.SimpleCodeString("unregistered"));
@@ -686,7 +683,7 @@ namespace AxisVideo
 			string shortFileName=Path.GetFileName(fileName);
 			// The setup file always lives in the record directory, whatever folder the given name
 			// had.
-			setupFile=LogPath+"\\"+shortFileName;;
+			setupFile=LogPath+"\\"+shortFileName;
 			if (!File.Exists(setupFile)){
 				XML.LoadXml("<structure><"+xmlAppTag+" /></structure>");
 				XmlComment mycomment=XML.CreateComment(" Настройки программы "+shortAppName+" ");
@@ -893,7 +890,7 @@ namespace AxisVideo
 		{
 			setRecordTime(30);
 		}
-		void toolStripMenuItem2_Click(object sender, EventArgs e)
+		void mi20sec_Click(object sender, EventArgs e)
 		{
 			setRecordTime(20);
 		}
@@ -917,10 +914,10 @@ namespace AxisVideo
 
 		void miSetup_Click(object sender, EventArgs e)
 		{
-			string pw=Microsoft.VisualBasic.Interaction.InputBox("Input setup password",shortAppName,"xxx");
-			// The typed password is compared with the setup key; a mismatch hides the setup menus
-			// again.
-			ShowSetupMenu(pw==mainkey);
+			string typedPassword=Microsoft.VisualBasic.Interaction.InputBox("Input setup password",shortAppName,"xxx");
+			// The typed password is compared with the setup password; a mismatch hides the setup
+			// menus again.
+			ShowSetupMenu(typedPassword==setupPassword);
 		}
 		private void ShowSetupMenu(bool Show)
 		{
@@ -963,10 +960,10 @@ namespace AxisVideo
 		}
 		void miSetupPassword_Click(object sender, EventArgs e)
 		{
-			string new_pw=Microsoft.VisualBasic.Interaction.InputBox("Input new setup password",shortAppName,mainkey);
-			if (new_pw!=""&&new_pw!=mainkey){
-				mainkey=new_pw;
-				Txt.SetReg("sw",Txt.SimpleCodeString(mainkey));
+			string new_pw=Microsoft.VisualBasic.Interaction.InputBox("Input new setup password",shortAppName,setupPassword);
+			if (new_pw!=""&&new_pw!=setupPassword){
+				setupPassword=new_pw;
+				Txt.SetReg("sw",Txt.SimpleCodeString(setupPassword));
 				if (Txt.Debug) Txt.AddNowToFile(LogPath,"Setup password changed");
 				toolStripMessage("Setup password changed");
 			}
