@@ -247,7 +247,6 @@ namespace AxisVideo
 				}
 			}
 
-			string res;
 			string baseFtp = @"ftp://" + Uri.EscapeDataString(main.User) + @":" + Uri.EscapeDataString(main.Pw) + @"@" + Ip + @"/";
 
 			// Ticks are one second apart, so this counts seconds spent busy. After 20, the client
@@ -284,7 +283,7 @@ namespace AxisVideo
 			{
 				string Resolution = @"";
 				string FileContent = @"";
-				int eqq = 0;
+				int quoteIndex = 0;
 				if (main.Pw != "" && main.SetupMode)
 				{
 					try
@@ -300,10 +299,10 @@ namespace AxisVideo
  
 				// A match at index 0 is treated as not found. For 'enum:640x480,320x240"' the text
 				// between "enum:" and the quote is taken.
-				int im = FileContent.IndexOf(@"Resolution");
-				if (im > 0) im = FileContent.IndexOf(@"enum:", im);
-				if (im > 0) eqq = FileContent.IndexOf("\"", im + 1);
-				if (eqq > 0) Resolution = FileContent.Substring(im + 5, eqq - im - 5);
+				int enumIndex = FileContent.IndexOf(@"Resolution");
+				if (enumIndex > 0) enumIndex = FileContent.IndexOf(@"enum:", enumIndex);
+				if (enumIndex > 0) quoteIndex = FileContent.IndexOf("\"", enumIndex + 1);
+				if (quoteIndex > 0) Resolution = FileContent.Substring(enumIndex + 5, quoteIndex - enumIndex - 5);
 				
 				string[] reses = Resolution.Split(',');
 				List<string> allowedRes = new List<string>();
@@ -345,16 +344,16 @@ namespace AxisVideo
 					string ttl = @"Camera_" + Ip;
 					if (tbTitle.Text != "") ttl = tbTitle.Text;
 					int fps = amcForm.Fps;
-					res = fps.ToString();
-					if (res == "0")
+					string fpsText = fps.ToString();
+					if (fpsText == "0")
 					{
-						res = "";
+						fpsText = "";
 					}
 					else
 					{
-						res = " " + res + "fps";
+						fpsText = " " + fpsText + "fps";
 					}
-					amcForm.Text = ttl + " " + Id + res;
+					amcForm.Text = ttl + " " + Id + fpsText;
 				}
 				else
 				{
@@ -385,7 +384,6 @@ namespace AxisVideo
 		{
 			// Clears the "?" even on error, so a later tick retries the request while the brand
 			// stays unknown.
-			if (this == null) return;
 			lbBrand.Text = @"";
 			if (e.Error != null) return;
 			string FileContent = e.Result;
@@ -512,7 +510,7 @@ namespace AxisVideo
 		private Timer timer1;
 		private Label lbBrand;
 		private ComboBox cbResolution;
-		private Label lbTitle;
+		private Label lbIp;
 		private TextBox tbTitle;
 		private CheckBox cbPlayFile;
 		private Label lbRes;
@@ -527,7 +525,7 @@ namespace AxisVideo
 			this.timer1 = new Timer(this.components);
 			this.cbResolution = new ComboBox();
 			this.cbShow = new CheckBox();
-			this.lbTitle = new Label();
+			this.lbIp = new Label();
 			this.tbTitle = new TextBox();
 			this.cbPlayFile = new CheckBox();
 			this.lbRes = new Label();
@@ -600,14 +598,14 @@ namespace AxisVideo
 			this.cbShow.UseVisualStyleBackColor = true;
 			this.cbShow.CheckedChanged += new EventHandler(this.cbShow_CheckedChanged);
 			// 
-			// lbTitle
+			// lbIp
 			// 
-			this.lbTitle.AutoSize = true;
-			this.lbTitle.Location = new Point(244, 27);
-			this.lbTitle.Name = "lbTitle";
-			this.lbTitle.Size = new Size(17, 13);
-			this.lbTitle.TabIndex = 22;
-			this.lbTitle.Text = "IP";
+			this.lbIp.AutoSize = true;
+			this.lbIp.Location = new Point(244, 27);
+			this.lbIp.Name = "lbIp";
+			this.lbIp.Size = new Size(17, 13);
+			this.lbIp.TabIndex = 22;
+			this.lbIp.Text = "IP";
 			// 
 			// tbTitle
 			// 
@@ -644,7 +642,7 @@ namespace AxisVideo
 			this.Controls.Add(this.lbRes);
 			this.Controls.Add(this.cbPlayFile);
 			this.Controls.Add(this.tbTitle);
-			this.Controls.Add(this.lbTitle);
+			this.Controls.Add(this.lbIp);
 			this.Controls.Add(this.cbShow);
 			this.Controls.Add(this.cbResolution);
 			this.Controls.Add(this.lbChannel);
