@@ -51,7 +51,6 @@ namespace AxisVideo
         int currentFileIndex = -1;
         bool amcRecording;
         bool amcPlaying;
-        bool prevPlayingFile;
         DateTime motionEnd = DateTime.Now;
         System.Windows.Forms.Timer timer1;
         bool doPaintProgressBar;
@@ -109,13 +108,10 @@ namespace AxisVideo
         {
             get
             {
-                int result;
                 lock (guard)
                 {
-
-                    result = fps;
+                    return fps;
                 }
-                return result;
             }
         }
 
@@ -151,11 +147,9 @@ namespace AxisVideo
         /// </summary>
         public void ProcessMotionSignal()
         {
-            TimeSpan ts = TimeSpan.FromSeconds(40);
             lock (guard)
             {
-
-                motionEnd = DateTime.Now.Add(+ts);
+                motionEnd = DateTime.Now.AddSeconds(40);
             }
         }
 
@@ -183,8 +177,7 @@ namespace AxisVideo
                 if (fileInfoList.Count > 0)
                 {
                     fileInfoList.Sort((f1, f2) => DateTime.Compare(f1.CreationTime, f2.CreationTime));
-                    DateTime fEnd;
-                    fEnd = fileInfoList[fileInfoList.Count - 1].LastWriteTime;
+                    DateTime fEnd = fileInfoList[fileInfoList.Count - 1].LastWriteTime;
                     if (fEnd < DateTime.Now) fEnd = DateTime.Now;
                     archiveSpan = fEnd - fileInfoList[0].CreationTime;
                 }
@@ -266,8 +259,7 @@ namespace AxisVideo
                 fileFormat = (int)MediaControlFileFormat.AMC_FileFormat_MP4;
             else
                 fileFormat = (int)MediaControlFileFormat.AMC_FileFormat_AVI;
-            DateTime dt;
-            dt = DateTime.Now;
+            DateTime dt = DateTime.Now;
             prevPrevRecordFileName = prevRecordFileName;
             prevRecordFileName = recordFileName;
             recordFileName = main.LogPath + "\\" + controlPanel.FileNamePrefix + "_"
@@ -293,8 +285,7 @@ namespace AxisVideo
         /// </summary>
         private void amc_OnError(object sender, _IAxisMediaControlEvents_OnErrorEvent e)
         {
-            string e2 = e.theErrorCode.ToString("X8");
-            string errorMsg = e.theErrorInfo + " (" + e2 + ")";
+            string errorMsg = e.theErrorInfo + " (" + e.theErrorCode.ToString("X8") + ")";
             lock (lastErrorGuard)
             {
                 if (errorMsg != lastErrorMsg)
@@ -332,7 +323,6 @@ namespace AxisVideo
             {
                 lock (guard)
                 {
-
                     startRecordPositionMs = Amc.CurrentPosition64;
                 }
             }
@@ -458,7 +448,6 @@ namespace AxisVideo
             int newfps = (int)Math.Round(frame.Fps(Amc.FramesDrawn));
             lock (guard)
             {
-
                 fps = newfps;
             }
 
@@ -596,7 +585,7 @@ namespace AxisVideo
                         grTimeLine = Graphics.FromImage(bm);
                         grTimeLine.DrawLine(Pens.Gray, archivePosX, pbTimeLine.Height / 2, archivePosX, pbTimeLine.Height - 1);
                         {
-                            DateTime newPos = fileInfoList[currentFileIndex].CreationTime.AddMilliseconds((double)curPos);
+                            DateTime newPos = fileInfoList[currentFileIndex].CreationTime.AddMilliseconds(curPos);
                             archivePosX = (int)((pbTimeLine.Width - 1) * (newPos - fileInfoList[0].CreationTime).TotalMilliseconds / archiveSpan.TotalMilliseconds);
                             grTimeLine.DrawLine(Pens.Red, archivePosX, pbTimeLine.Height / 2, archivePosX, pbTimeLine.Height - 1);
                         }
@@ -615,9 +604,6 @@ namespace AxisVideo
                     }
                 }
             }
-
-            // Remembers the previous tick's PlayingFile value; nothing shown here reads it back.
-            prevPlayingFile = PlayingFile;
 
             if (Terminated)
             {
