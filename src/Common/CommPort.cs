@@ -15,10 +15,8 @@ namespace Common
 
         public int BytesSentProgress()
         {
-            int ret;
             lock (this.guard)
-                ret = this.bytesSentProgress;
-            return ret;
+                return this.bytesSentProgress;
         }
 
         /// <summary>

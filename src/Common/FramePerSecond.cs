@@ -10,40 +10,40 @@ namespace Common
     class FramePerSecond
     {
         Queue
-            StackNo = new Queue(),
-            StackT = new Queue();
+            FrameCounts = new Queue(),
+            FrameTimes = new Queue();
 
         private void clear()
         {
-            StackNo.Clear();
-            StackT.Clear();
+            FrameCounts.Clear();
+            FrameTimes.Clear();
         }
 
         public double Fps(int FrameCount)
         {
             double Result = 0;
 
-            StackNo.Enqueue(FrameCount);
-            StackT.Enqueue(DateTime.Now);
+            FrameCounts.Enqueue(FrameCount);
+            FrameTimes.Enqueue(DateTime.Now);
 
-            var a = FrameCount - (int)StackNo.Peek();
-            var dt = (DateTime.Now - (DateTime)StackT.Peek()).TotalMilliseconds;
+            var frames = FrameCount - (int)FrameCounts.Peek();
+            var dt = (DateTime.Now - (DateTime)FrameTimes.Peek()).TotalMilliseconds;
 
             // A frame count that drops below the oldest sample means the counter restarted. The
             // history is then cleared and 0 returned.
-            if (a < 0)
+            if (frames < 0)
                 clear();
             else
             if (dt > 0)
-                Result = 1000.0 * a / dt;
+                Result = 1000.0 * frames / dt;
 
             // Drops the oldest sample after more than 10 samples, or when it is over 5 seconds
             // old, so the window follows recent speed.
-            if (StackNo.Count > 10 || dt > 5000)
-                if (StackNo.Count > 0)
+            if (FrameCounts.Count > 10 || dt > 5000)
+                if (FrameCounts.Count > 0)
                 {
-                    StackNo.Dequeue();
-                    StackT.Dequeue();
+                    FrameCounts.Dequeue();
+                    FrameTimes.Dequeue();
                 }
 
             return Result;
