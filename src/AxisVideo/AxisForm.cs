@@ -366,14 +366,15 @@ namespace AxisVideo
         }
 
         /// <summary>
-        /// Disposal waits for the timer to finish. Terminated tells the tick to stop rescheduling
-        /// itself, and the loop pumps messages until the next tick sets TerminatedComplete. If the
-        /// timer is already stopped, no tick will come and the wait is skipped entirely.
+        /// Disposal on the UI thread waits for the timer to finish. Terminated tells the tick to stop
+        /// rescheduling itself, and the loop pumps messages until the next tick sets TerminatedComplete.
+        /// If the timer is already stopped, no tick will come and the wait is skipped entirely; so it
+        /// is when the finalizer calls Dispose(false), as no tick runs on its thread.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
             Terminated = true;
-            TerminatedComplete = !timer1.Enabled;
+            TerminatedComplete = !disposing || !timer1.Enabled;
             // Application.DoEvents is what lets a pending Tick run on this UI thread. Without it
             // this loop would never end.
             while (!TerminatedComplete)

@@ -171,15 +171,11 @@ namespace AxisVideo.Tests
 		public void Dispose()
 		{
 			if (Form != null && !Form.IsDisposed) {
-				// The view windows outlive the rows (closing one only hides it): disposed here, on
-				// this thread, or the end of the run would finalize them.
-				Form[] views = Form.OwnedForms;
 				// The program's listener lives as long as its process: stopped here, so that the next
 				// test's window can take the same port.
 				((System.Net.Sockets.TcpListener)typeof(MainForm).GetField("TcpRead", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Form)).Stop();
 				Form.Close();
 				Form.Dispose();
-				foreach (Form view in views.Where(v => !v.IsDisposed)) view.Dispose();
 			}
 			Pump(0.1);
 			Directory.Delete(RecordDir, true);

@@ -124,6 +124,27 @@ namespace AxisVideo.Tests
 			}
 		}
 
+		[Fact]
+		public void ExitLeavesAShownViewThatTheFinalizerReleasesWithoutWaiting()
+		{
+			using (AppDriver app = new AppDriver("port=\"7111\"", Camera.Replace("/>", "show=\"True\" />"))) {
+				app.Start();
+				AxisForm view = AppDriver.View(app.Rows[0]);
+				Assert.True(view.Visible);
+				app.Click("File", "Exit");
+				AppDriver.Pump(3, () => app.Form.IsDisposed);
+				Assert.False(view.IsDisposed);
+				// As the end of the run would: Dispose(false) on the finalizer's own thread, while this
+				// thread pumps no messages.
+				MethodInfo dispose = typeof(AxisForm).GetMethod("Dispose", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(bool) }, null);
+				System.Threading.Thread finalizer = new System.Threading.Thread(() => dispose.Invoke(view, new object[] { false }));
+				finalizer.Start();
+				bool returned = finalizer.Join(3000);
+				if (!returned) Field(view, "TerminatedComplete").SetValue(view, true);
+				Assert.True(returned);
+			}
+		}
+
 		static FieldInfo Field(object part, string name)
 		{
 			return part.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
